@@ -198,6 +198,20 @@ namespace EcMasterDotNet
 	public delegate void TranslateNotification( uint code, ref string msg );
 	#endregion
 
+	/// <summary>
+	/// Parameters that native code hands a notification handler: the notification's input bytes and
+	/// the room for the reply, whose length the handler writes to pdwNumOutData.
+	/// </summary>
+	[StructLayout( LayoutKind.Sequential )]
+	public unsafe struct _EC_T_NOTIFYPARMS
+	{
+		public byte* pbyInBuf;
+		public uint dwInBufSize;
+		public byte* pbyOutBuf;
+		public uint dwOutBufSize;
+		public uint* pdwNumOutData;
+	}
+
 	[UnmanagedFunctionPointer( CallingConvention.Cdecl )]
 	public unsafe delegate uint NativeRapiNotif(uint dwCode, _EC_T_NOTIFYPARMS *pParms);
 	[UnmanagedFunctionPointer( CallingConvention.Cdecl )]
