@@ -16,21 +16,21 @@ namespace CrtImplementationDetails
 		[SecuritySafeCritical]
 		internal void AddHandler(EventHandler handler)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
-				// The ref flag tells the finally block whether the lock was really taken, so Exit
+				// The ref lockTaken tells the finally block whether the lock was really taken, so Exit
 				// is never called without it.
-				Monitor.Enter(ModuleUninitializer.@lock, ref flag);
+				Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
 				// Prepared now so the handler need not be compiled while the domain is unloading.
 				RuntimeHelpers.PrepareDelegate(handler);
 				base.Push(handler);
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(ModuleUninitializer.@lock);
 				}
@@ -51,29 +51,29 @@ namespace CrtImplementationDetails
 		[SecuritySafeCritical]
 		private ModuleUninitializer()
 		{
-			EventHandler value = new EventHandler(this.SingletonDomainUnload);
-			AppDomain.CurrentDomain.DomainUnload += value;
-			AppDomain.CurrentDomain.ProcessExit += value;
+			EventHandler unloadHandler = new EventHandler(this.SingletonDomainUnload);
+			AppDomain.CurrentDomain.DomainUnload += unloadHandler;
+			AppDomain.CurrentDomain.ProcessExit += unloadHandler;
 		}
 
 		[SecurityCritical]
 		[PrePrepareMethod]
 		private void SingletonDomainUnload(object source, EventArgs arguments)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
-				Monitor.Enter(ModuleUninitializer.@lock, ref flag);
-				foreach (object obj in this)
+				Monitor.Enter(ModuleUninitializer.@lock, ref lockTaken);
+				foreach (EventHandler handler in this)
 				{
-					((EventHandler)obj)(source, arguments);
+					handler(source, arguments);
 				}
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(ModuleUninitializer.@lock);
 				}
