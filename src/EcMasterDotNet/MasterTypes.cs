@@ -283,7 +283,7 @@ namespace EcMasterDotNet
 		ET1100 = 17,
 		IPCORE = 4,
 		ESC20 = 2,
-		ESC10 = 2,
+		ESC10 = ESC20,
 		BKHF_ELOLD = 1
 	}
 
@@ -394,7 +394,7 @@ namespace EcMasterDotNet
 		/// Same value as EC_PTS_IS_RUNNING, so the two cannot be told apart and ToString may give
 		/// either name.
 		/// </summary>
-		EC_ADS_IS_RUNNING = -1743716046,
+		EC_ADS_IS_RUNNING = EC_PTS_IS_RUNNING,
 		EC_PTS_IS_NOT_RUNNING = -1743716047,
 		EC_DLSTATUS_IRQ_TOPOCHANGED = -1743716048,
 		EC_XML_DC_CYCCMDS_MISSING = -1743716055,
@@ -587,10 +587,10 @@ namespace EcMasterDotNet
 	/// </summary>
 	public enum ECScanBus
 	{
-		UNKNOWN = -1743716321,
-		BUSCONFIG_MISMATCH = -1743716322,
-		NOTREADY = -1743716345,
-		BUSY = -1743716344,
+		UNKNOWN = (int)ECError.EC_CONFIGDATAREAD,
+		BUSCONFIG_MISMATCH = (int)ECError.EC_BUSCONFIG_MISMATCH,
+		NOTREADY = (int)ECError.EC_NOTREADY,
+		BUSY = (int)ECError.EC_BUSY,
 		SUCCESS = 0
 	}
 
